@@ -72,9 +72,9 @@ public class ArcadeGameButton : MonoBehaviour
 								}	
 								if(currentBtn.transform.name == "BtnGameBack" && !guiLock){
 					                    // Locks further button presses and switches Escape to
-					                    // quitting while the main scene loads.
+					                    // quitting while the menu scene loads.
 					                    guiLock = true;
-										StartCoroutine(AsyncLoading.Load("Main","LoadingPanel", ThreadPriority.High));
+										StartCoroutine(AsyncLoading.Load("Menu","LoadingPanel", ThreadPriority.High));
 								}
 							
 

@@ -228,7 +228,7 @@ public class ButtonEvent : MonoBehaviour
                     }
 
                     GameObject gift = null;
-                    GiftGenerator.Instance.CreateGift(transform, 0, ref gift);
+                    GiftGenerator.Instance.CreateGift(transform, 1, ref gift);
                     SetLayerRecursively(gift, 10);
                     GiftBoxEventHandler.instance.selectYourGiftLabel.SetActive(false);
                     GiftBoxEventHandler.instance.levelFinishMenuButtons.SetActive(true);
@@ -253,7 +253,7 @@ public class ButtonEvent : MonoBehaviour
                     }
 
                     GameObject gift = null;
-                    GiftGenerator.Instance.CreateGift(transform, 0, ref gift);
+                    GiftGenerator.Instance.CreateGift(transform, 2, ref gift);
                     SetLayerRecursively(gift, 10);
                     GiftBoxEventHandler.instance.selectYourGiftLabel.SetActive(false);
                     GiftBoxEventHandler.instance.levelFinishMenuButtons.SetActive(true);

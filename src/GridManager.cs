@@ -242,9 +242,9 @@ public class GridManager : MonoBehaviour
         {
             for (var col = 0; col < playableColCount; col++)
             {
-                if (gridSquareArray[row,col].gridState == GridState.EmptyInPlayableArea) continue;
+                if (gridSquareArray[row,col].gridState == GridState.Empty) continue;
 
-                if (gridSquareArray[row - 1,col].gridState != GridState.EmptyInPlayableArea) continue;
+                if (gridSquareArray[row - 1,col].gridState != GridState.Empty) continue;
                 
                 GridSquare emptyGrid = null;
 
@@ -276,7 +276,7 @@ public class GridManager : MonoBehaviour
 
                     }
                 
-                    if (gridSquareArray[i,col].gridState == GridState.EmptyInPlayableArea)
+                    if (gridSquareArray[i,col].gridState == GridState.Empty)
                     {
                         emptyGrid = gridSquareArray[i,col];
                     }
@@ -712,7 +712,7 @@ public class GridManager : MonoBehaviour
         {
             for (var j = 0; j < playableColCount; j++)
             {
-                if (gridSquareArray[i, j].gridState == GridState.EmptyInPlayableArea)
+                if (gridSquareArray[i, j].gridState == GridState.Empty)
                 {
                     simulationGrid[i, j] = BoxType.None;
                 }
@@ -1074,7 +1074,7 @@ public class GridManager : MonoBehaviour
         {
             for (var j = 0; j < playableColCount; j++)
             {
-                if (gridSquareArray[i, j].gridState == GridState.EmptyInPlayableArea)
+                if (gridSquareArray[i, j].gridState == GridState.Empty)
                 {
                     simulationGrid[i, j] = BoxType.None;
                 }
@@ -1188,6 +1188,44 @@ public class GridManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The board's undo: the two boxes of the last swap go back to the squares they left, if both
+    /// still exist, are at rest and each left the square the other holds now. A pair that can
+    /// never be undone is dropped.
+    /// </summary>
+    internal void MakeUndo()
+    {
+        if (swapPairList == null || swapPairList.Count == 0) return;
+
+        var swapPair = swapPairList[swapPairList.Count - 1];
+        if (swapPair.boxArray[0] == null || swapPair.boxArray[1] == null)
+        {
+            swapPairList.Remove(swapPair);
+            return;
+        }
+
+        var firstBox = swapPair.boxArray[0].GetComponent<BoxGameObject>();
+        var secondBox = swapPair.boxArray[1].GetComponent<BoxGameObject>();
+
+        // Moving boxes keep the pair for a later undo.
+        if (firstBox.isMoving || secondBox.isMoving) return;
+
+        swapPairList.Remove(swapPair);
+
+        var firstGrid = firstBox.previousGrid;
+        var secondGrid = secondBox.previousGrid;
+        if (firstGrid == null || secondGrid == null || firstGrid != secondBox.grid || secondGrid != firstBox.grid) return;
+
+        firstBox.grid.RemoveBox(false);
+        secondBox.grid.RemoveBox(false);
+
+        firstGrid.AddBox(firstBox.gameObject);
+        secondGrid.AddBox(secondBox.gameObject);
+
+        firstBox.MoveToGrid(true);
+        secondBox.MoveToGrid(true);
+    }
+
     Vector3 GridToWorldCoordinates(int row, int col)
     {
         // Columns are centred on x = 0. With 7 columns of width 0.88, column 0 is at -2.64 and
@@ -1293,7 +1331,7 @@ public class GridManager : MonoBehaviour
         {
             for (int col = 0; col < playableColCount; col++)
             {
-                if(gridSquareArray[row,col].gridState != GridState.EmptyInPlayableArea)
+                if(gridSquareArray[row,col].gridState != GridState.Empty)
                     continue;
                 
                 BoxType randomBoxType;
@@ -1838,9 +1876,14 @@ public class GridManager : MonoBehaviour
         else
         {
 
-            // isGameOver makes this block run only once when time runs out. It records the high
+            // When time runs out with the goal met, a new goal gives more time and the game goes
+            // on. Otherwise isGameOver makes this block run only once. It records the high
             // score, pays out coins and shows the overlay.
-            if (!isGameOver)
+            if (!isGameOver && IsGoalMet())
+            {
+                SetNewGoal();
+            }
+            else if (!isGameOver)
             {
                 scoreLabel.text = "SCORE: " + score;
                 if (score > Highscore.GetHighScore(Highscore.ScoreMode.Action))

@@ -22,6 +22,7 @@ internal static class Settings
 	public static int                 gameVersionCode    = 3;
 	public static string              advertiseURL = "http://ads.example/advertise/advertise.php";
 	public static string              advertiseIMG = "http://ads.example/advertise/img/";
+	public static string              topListURL = "http://gamecenter.example/birthdaygift/toplist.php";
 	
 	internal static void SetClipName(string clipName)
 	{

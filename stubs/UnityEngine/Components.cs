@@ -179,12 +179,13 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		public float duration = 1f;
-		public bool loop;
+		public bool loop, playOnAwake = true;
 		public float time { get; private set; }
 		public bool isPlaying { get; private set; }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; time = 0; }
 		public void Stop() { isPlaying = false; }
+		internal override void OnActivated() { if (playOnAwake) Play(); }
 		internal void Advance(float dt)
 		{
 			if (!isPlaying) return;
@@ -192,7 +193,7 @@ namespace UnityEngine
 			if (time < duration) return;
 			if (loop) time %= duration; else { isPlaying = false; time = 0; }
 		}
-		internal override void CopyFrom(Component source, Func<object, object> map) { var p = (ParticleSystem)source; duration = p.duration; loop = p.loop; }
+		internal override void CopyFrom(Component source, Func<object, object> map) { var p = (ParticleSystem)source; duration = p.duration; loop = p.loop; playOnAwake = p.playOnAwake; }
 	}
 
 	public sealed class ParticleEmitter : Component

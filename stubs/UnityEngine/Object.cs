@@ -121,6 +121,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.owner = this;
 			components.Add(c);
+			c.SerializeDefaults();
 			return c;
 		}
 
@@ -195,20 +196,32 @@ namespace UnityEngine
 
 		/// <summary>Instantiate's copy: the engine's own components copy their state here; scripts
 		/// copy their public and [SerializeField] fields, as Unity serializes them.</summary>
+		/// <summary>Like Unity's serializer, a script's serialized arrays, lists and strings start
+		/// empty rather than null.</summary>
+		internal void SerializeDefaults()
+		{
+			foreach (var f in SerializedFields())
+			{
+				if (f.GetValue(this) != null) continue;
+				if (f.FieldType.IsArray) f.SetValue(this, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType == typeof(string)) f.SetValue(this, string.Empty);
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(this, Activator.CreateInstance(f.FieldType));
+			}
+		}
+
+		IEnumerable<FieldInfo> SerializedFields()
+		{
+			for (var t = GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsInitOnly && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) yield return f;
+		}
+
 		/// <summary>Called when its object becomes active in the hierarchy.</summary>
 		internal virtual void OnActivated() { }
 
 		internal virtual void CopyFrom(Component source, Func<object, object> map)
 		{
-			for (var t = GetType(); t != null && t.Assembly != typeof(Component).Assembly; t = t.BaseType)
-			{
-				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsInitOnly) continue;
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					f.SetValue(this, map(f.GetValue(source)));
-				}
-			}
+			foreach (var f in SerializedFields()) f.SetValue(this, map(f.GetValue(source)));
 		}
 	}
 

@@ -116,7 +116,8 @@ namespace UnityEngine
 		public static void LogException(Exception e)
 		{
 			Engine.Errors.Add(e);
-			Write("Exception: " + e);
+			var frame = (e.StackTrace ?? string.Empty).Split('\n')[0].Trim();
+			Write("Exception: " + e.GetType().Name + ": " + e.Message + " " + frame);
 		}
 		static void Write(string line)
 		{

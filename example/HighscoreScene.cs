@@ -1,0 +1,11 @@
+// PLACEHOLDER: being written.
+using UnityEngine;
+
+static partial class Scenes
+{
+	static void Highscore()
+	{
+		UICamera uiCamera;
+		Common(out uiCamera);
+	}
+}
