@@ -116,7 +116,8 @@ public static class GameHost
 		if (name == "-")
 		{
 			int dot = method.LastIndexOf('.');
-			var type = game.GetType(method.Substring(0, dot)) ?? game.GetType("AssemblyCSharp." + method.Substring(0, dot));
+			var typeName = method.Substring(0, dot);
+			var type = game.GetType(typeName) ?? game.GetType("AssemblyCSharp." + typeName) ?? typeof(UILabel).Assembly.GetType(typeName);
 			if (type == null) throw new ArgumentException("no type " + method.Substring(0, dot));
 			candidates = type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
 				.Where(m => m.Name == method.Substring(dot + 1)).Select(m => new KeyValuePair<object, MethodInfo>(null, m));
@@ -141,7 +142,11 @@ public static class GameHost
 	}
 
 	/// <summary>What another script may call: public members, and the game's internal ones.</summary>
-	static bool Reachable(MethodInfo m) { return m.IsPublic || m.IsAssembly || m.IsFamilyOrAssembly || m.IsPrivate && m.DeclaringType.Assembly == typeof(GameButton).Assembly; }
+	static bool Reachable(MethodInfo m)
+	{
+		if (m.DeclaringType.Assembly != typeof(GameButton).Assembly) return m.IsPublic && m.DeclaringType.IsPublic;
+		return m.IsPublic || m.IsAssembly || m.IsFamilyOrAssembly;
+	}
 
 	public static string Show(string name)
 	{

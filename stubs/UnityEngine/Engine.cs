@@ -139,7 +139,7 @@ namespace UnityEngine
 				var routine = result as IEnumerator;
 				if (routine != null && mb.gameObject.activeInHierarchy) mb.StartCoroutine(routine);
 			}
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+			catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); }
 			return true;
 		}
 
@@ -291,7 +291,7 @@ namespace UnityEngine
 				if (Live(mb) && !mb.started) { mb.started = true; Call(mb, "Start", null, false); }
 			foreach (var mb in behaviours)
 				if (Live(mb) && mb.started) Call(mb, "Update", null, false);
-			foreach (var mb in behaviours.Where(Live).ToList())
+			foreach (var mb in behaviours.Where(b => !b.destroyed && b.gameObject.activeInHierarchy).ToList())
 				foreach (var co in mb.coroutines.ToArray()) co.Resume();
 			foreach (var inv in invokes.Where(i => i.time <= Time.time).ToList())
 			{

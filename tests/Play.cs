@@ -1,0 +1,41 @@
+// Test helpers: each test starts the game afresh, as a new process would, then plays it through the
+// host's commands and reads what the player would see.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class Play
+{
+	/// <summary>A new start in "Menu": the game's and plug-ins' statics as a new process has them,
+	/// the given prefs file lines ("i\tkey\t1", "s\tkey\ttext"), Random seeded.</summary>
+	public static void Start(int seed = 1, params string[] prefs)
+	{
+		foreach (var type in new[] { typeof(GameButton), typeof(UILabel) }.SelectMany(t => t.Assembly.GetTypes()))
+		{
+			if (type.IsGenericTypeDefinition) continue;
+			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+		}
+		var file = Path.Combine(Path.GetTempPath(), "game-test-prefs.txt");
+		File.WriteAllLines(file, prefs);
+		GameHost.Start(seed, file);
+		Engine.LogHandler = null;
+	}
+
+	public static T Find<T>(string name) where T : Component
+	{
+		var go = GameHost.FindActive(name) ?? Engine.SceneObjects().FirstOrDefault(g => g.name == name);
+		Assert.True(go != null, "no object " + name);
+		return go.GetComponent<T>();
+	}
+
+	public static string Label(string name) { return Find<UILabel>(name).text; }
+	public static bool Active(string name) { return GameHost.FindActive(name) != null; }
+	public static bool Logged(string text) { return Engine.LogLines.Any(l => l.Contains(text)); }
+}
