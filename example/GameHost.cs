@@ -45,11 +45,11 @@ public static class GameHost
 
 	public static void Wait(float seconds) { Engine.Run(seconds); }
 
-	/// <summary>Press and release on the active object of that name (or path), at its screen point
-	/// through the camera that sees it.</summary>
-	public static bool Tap(string name)
+	/// <summary>Press and release on the active object of that name (or path; the index-th on
+	/// screen of several), at its screen point through the camera that sees it.</summary>
+	public static bool Tap(string name, int index = 0)
 	{
-		var go = FindActive(name);
+		var go = FindActive(name, index);
 		if (go == null) { Console.WriteLine("no active object " + name); return false; }
 		var col = go.GetComponent<BoxCollider>();
 		var world = col != null ? go.transform.TransformPoint(col.center) : go.transform.position;
@@ -151,7 +151,7 @@ public static class GameHost
 	public static string Show(string name)
 	{
 		var go = FindActive(name) ?? Engine.SceneObjects().FirstOrDefault(g => g.name == name);
-		if (go == null) return "no object " + name;
+		if (go == null) return "no object " + name + "\n";
 		var sb = new StringBuilder(Describe(go, 0));
 		foreach (Transform child in go.transform) sb.Append(Describe(child.gameObject, 1));
 		return sb.ToString();
@@ -163,7 +163,7 @@ public static class GameHost
 		var roots = name == null ? Engine.SceneObjects().Where(g => g.transform.parent == null)
 			: new[] { FindActive(name) ?? Engine.SceneObjects().FirstOrDefault(g => g.name == name) }.Where(g => g != null);
 		foreach (var g in roots) Walk(g, 0, sb);
-		return sb.ToString();
+		return sb.Length > 0 ? sb.ToString() : "no object " + name + "\n";
 	}
 
 	static void Walk(GameObject go, int depth, StringBuilder sb)
@@ -198,13 +198,14 @@ public static class GameHost
 
 	public static void Quit() { Application.Quit(); }
 
-	/// <summary>The active object of that name, or path "Parent/Child"; the first one on screen wins.</summary>
-	public static GameObject FindActive(string name)
+	/// <summary>The active object of that name, or path "Parent/Child"; the first one on screen wins
+	/// (or the index-th of those on screen).</summary>
+	public static GameObject FindActive(string name, int index = 0)
 	{
 		var parts = name.Split('/');
 		var found = Engine.SceneObjects().Where(g => g.name == parts[parts.Length - 1] && g.activeInHierarchy
 			&& parts.Reverse().Skip(1).Select((p, i) => Ancestor(g, i + 1) != null && Ancestor(g, i + 1).name == p).All(x => x)).ToList();
-		return found.FirstOrDefault(OnScreen) ?? found.FirstOrDefault();
+		return found.Where(OnScreen).Skip(index).FirstOrDefault() ?? (index == 0 ? found.FirstOrDefault() : null);
 	}
 
 	static GameObject Ancestor(GameObject g, int up)

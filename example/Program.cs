@@ -36,7 +36,7 @@ static class Program
 		switch (w[0])
 		{
 			case "load": GameHost.Load(w[1]); break;
-			case "tap": GameHost.Tap(w[1]); break;
+			case "tap": GameHost.Tap(w[1], w.Length > 2 ? int.Parse(w[2], CultureInfo.InvariantCulture) : 0); break;
 			case "tapat": GameHost.TapAt(F(w[1]), F(w[2])); break;
 			case "drag": GameHost.Drag(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
 			case "key": GameHost.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); break;

@@ -48,7 +48,14 @@ public class FacebookSceneClient : MonoBehaviour
     public List<GameObject> receivedGiftsList = new List<GameObject>();
     public List<string> requesteeIDs = new List<string>();
     public List<string> requestedGiftNames = new List<string>();
-    public string lastRequestedGiftName;
+
+    /// <summary>
+    /// The gift of the newest request not yet answered: the one RequestReceivedButton answers.
+    /// </summary>
+    internal string lastRequestedGiftName
+    {
+        get { return requestedGiftNames.Count > 0 ? requestedGiftNames[requestedGiftNames.Count - 1] : null; }
+    }
 
     private void Awake()
     {
@@ -133,7 +140,6 @@ public class FacebookSceneClient : MonoBehaviour
                 var gift = data.Substring(0, data.Length - 4);
                 requesteeIDs.Add(from["id"] as string);
                 requestedGiftNames.Add(gift);
-                lastRequestedGiftName = gift;
                 AddRow(requestReceivedRowPrefab, senderName + " wants " + gift);
             }
         }
@@ -158,7 +164,8 @@ public class FacebookSceneClient : MonoBehaviour
     }
 
     /// <summary>
-    /// Rows lie on one another; only the first is shown, the buttons show the next one.
+    /// Rows lie on one another, the newest first, as the buttons answer the newest request; only
+    /// the first is shown, the buttons show the next one.
     /// </summary>
     private void AddRow(GameObject prefab, string text)
     {
@@ -169,7 +176,10 @@ public class FacebookSceneClient : MonoBehaviour
         rowTransform.localRotation = Quaternion.identity;
         rowTransform.localScale = prefab.transform.localScale;
         rowTransform.Find("Label").GetComponent<UILabel>().text = text;
-        row.SetActive(receivedGiftsList.Count == 0);
-        receivedGiftsList.Add(row);
+        foreach (var olderRow in receivedGiftsList)
+        {
+            olderRow.SetActive(false);
+        }
+        receivedGiftsList.Insert(0, row);
     }
 }

@@ -1,9 +1,11 @@
 // Test helpers: each test starts the game afresh, as a new process would, then plays it through the
 // host's commands and reads what the player would see.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -11,21 +13,24 @@ using Xunit;
 
 static class Play
 {
+	static Dictionary<FieldInfo, object> initial;
+
 	/// <summary>A new start in "Menu": the game's and plug-ins' statics as a new process has them,
 	/// the given prefs file lines ("i\tkey\t1", "s\tkey\ttext"), Random seeded.</summary>
 	public static void Start(int seed = 1, params string[] prefs)
 	{
-		foreach (var type in new[] { typeof(GameButton), typeof(UILabel) }.SelectMany(t => t.Assembly.GetTypes()))
-		{
-			if (type.IsGenericTypeDefinition) continue;
-			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
-		}
+		var fields = new[] { typeof(GameButton), typeof(UILabel) }.SelectMany(t => t.Assembly.GetTypes())
+			.Where(t => !t.IsGenericTypeDefinition)
+			.SelectMany(t => { RuntimeHelpers.RunClassConstructor(t.TypeHandle); return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly); })
+			.Where(f => !f.IsLiteral && !f.IsInitOnly).ToList();
+		if (initial == null) initial = fields.ToDictionary(f => f, f => f.GetValue(null));
+		foreach (var f in fields) f.SetValue(null, initial[f]);
+		FacebookAndroid.inbox.Clear();
 		var file = Path.Combine(Path.GetTempPath(), "game-test-prefs.txt");
 		File.WriteAllLines(file, prefs);
-		GameHost.Start(seed, file);
 		Engine.LogHandler = null;
+		GameHost.Start(seed, file);
+		AssemblyCSharp.Player.LoadProgress();
 	}
 
 	public static T Find<T>(string name) where T : Component

@@ -20,6 +20,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		static string pendingLevel;
 		static AsyncOperation pendingOperation;
+		static int pendingFrame;
 
 		/// <summary>Host name to "address:port", so WWW reaches the local stand-in servers.</summary>
 		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>();
@@ -250,6 +251,7 @@ namespace UnityEngine
 			}
 			pendingLevel = name;
 			pendingOperation = op;
+			pendingFrame = op == null ? Frame : Frame + 1;
 		}
 
 		/// <summary>Loads a level now: the old scene's objects go (but those kept over loads), the
@@ -318,7 +320,7 @@ namespace UnityEngine
 				destroyQueue.Remove(p);
 				if (p.Key) DestroyNow(p.Key);
 			}
-			if (pendingLevel != null)
+			if (pendingLevel != null && pendingFrame <= Frame)
 			{
 				var name = pendingLevel;
 				var op = pendingOperation;

@@ -235,7 +235,9 @@ namespace UnityEngine
 			{
 				if (isEnabled == value) return;
 				isEnabled = value;
-				if (owner.activeInHierarchy) Engine.EnabledChanged(this);
+				if (!owner.activeInHierarchy) return;
+				Engine.EnabledChanged(this);
+				if (value) OnActivated();
 			}
 		}
 		internal override void CopyFrom(Component source, Func<object, object> map)

@@ -76,7 +76,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 
-		/// <summary>Like Unity, the level changes at the end of the frame.</summary>
+		/// <summary>Like Unity, the level changes at the end of the frame; an async load a frame later.</summary>
 		public static void LoadLevel(string name) { Engine.RequestLevel(name, null); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
