@@ -12,6 +12,9 @@ static class Board
 		var gmGo = Kit.Obj("GridManager");
 		gmGo.tag = "GridManager";
 		var gm = gmGo.AddComponent<GridManager>();
+		// The swap's own match check runs before the 0.15 s swap move ends, so a line explodes
+		// and a swap that makes none goes back at once.
+		gm.boxAnimationDuration = 0.1f;
 		gm.gameArea = Kit.Obj("GameArea").transform;
 
 		var box = Kit.Prefab("Box");
