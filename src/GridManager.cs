@@ -186,7 +186,7 @@ public class GridManager : MonoBehaviour
     {
         #region Combo Bar Management
         // The fill drains at 0.03 per second, so a full bar takes about 33 seconds to empty.
-        if (comboBarMultiplier > 0 || comboBarFillAmount > 0)
+        if (comboBarMultiplier > 1 || comboBarFillAmount > 0)
             comboBarFillAmount -= (comboBarDecreaseAmount * Time.deltaTime);
 
         // The multiplier never drops below 1 here. Dropping a step refills the bar to full, so
@@ -989,6 +989,9 @@ public class GridManager : MonoBehaviour
         var secondGrid = secondBox.grid;
         secondBox.previousGrid = secondGrid;
 
+        firstBox.isSelected = false;
+        secondBox.isSelected = false;
+
         // Swapping a hyper cube swaps no tiles. It removes the cube and clears every box of the
         // other box's colour.
         if (firstBox.specialType == SpecialBoxType.Hyper)
@@ -1044,6 +1047,7 @@ public class GridManager : MonoBehaviour
 
                 firstBox.MoveToGrid(true);
                 secondBox.MoveToGrid(true);
+                swapPairList.Remove(swapPair);
                 #endregion
             }
         }
@@ -1753,6 +1757,7 @@ public class GridManager : MonoBehaviour
             yield return null;
             
         } while (cachedCoinPool.GetComponent<CachedCoinPool>().recycledCoinCount != cachedCoinPool.GetComponent<CachedCoinPool>().targetCoinCount);
+        coinsLabel.text = ("TOTAL COINS: " + (tempCoins + cachedCoinPool.GetComponent<CachedCoinPool>().recycledCoinCount));
 
         coinsLabel.animation.Play("animCoinLabelDecrease");
         canSpeedUp = false;
