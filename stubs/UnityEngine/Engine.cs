@@ -56,6 +56,7 @@ namespace UnityEngine
 			pendingLevel = null; pendingOperation = null; QuitRequested = false; Frame = 0;
 			Time.Reset(); Input.Reset(); PlayerPrefs.DeleteAll(); PlayerPrefs.path = null;
 			Application.loadedLevelName = string.Empty;
+			Application.systemLanguage = SystemLanguage.English;
 			Random.seed = seed;
 		}
 
