@@ -2,7 +2,6 @@
 // level tutorials, three gift boxes (GiftBoxEventHandler, GiftGenerator and the gift prefabs it
 // hands out), the level-finish buttons and the hint shop. Art is blank.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 static partial class Scenes
@@ -20,7 +19,7 @@ static partial class Scenes
 		// The level's background, behind the board: the next blank texture on every new level.
 		var background = Kit.Obj("Background", null, 0, 1.6f, 5);
 		Kit.Look(background, "Background");
-		SetField(background.AddComponent<TextureRandomizer>(), "textures",
+		Kit.SetField(background.AddComponent<TextureRandomizer>(), "textures",
 			Enumerable.Range(0, 3).Select(i => new Texture2D(1, 1) { name = "Background" + i }).ToArray());
 
 		var inventory = Kit.Obj("PlayerInventory").AddComponent<PlayerInventory>();
@@ -66,10 +65,10 @@ static partial class Scenes
 		var generator = Kit.Obj("GiftGenerator").AddComponent<GiftGenerator>();
 		generator.tutorialLevel1 = tutorial1;
 		generator.congratsScreen = Kit.Off(Kit.Label("CongratsScreen", ui, 240, 170, "CONGRATULATIONS! +500").gameObject);
-		SetField(generator, "firstBirthdayGifts", gifts[0]);
-		SetField(generator, "secondBirthdyGifts", gifts[1]);
-		SetField(generator, "thirdBirthdayGifts", gifts[2]);
-		SetField(generator, "giftCoin", giftCoin);
+		Kit.SetField(generator, "firstBirthdayGifts", gifts[0]);
+		Kit.SetField(generator, "secondBirthdyGifts", gifts[1]);
+		Kit.SetField(generator, "thirdBirthdayGifts", gifts[2]);
+		Kit.SetField(generator, "giftCoin", giftCoin);
 		Kit.Obj("GiftLoader").AddComponent<GiftLoader>();
 
 		// Opened gifts go to layer GiftLayer, seen by their own camera in front of the UI.
@@ -127,11 +126,5 @@ static partial class Scenes
 		Kit.Look(gift, name);
 		Engine.RegisterResource("Gifts/" + name, gift);
 		return gift;
-	}
-
-	/// <summary>A private serialized field, as the scene file would fill it.</summary>
-	static void SetField(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }

@@ -1,5 +1,6 @@
 // Small pieces the host's scenes are built from: objects, cameras, NGUI widgets in screen pixels,
 // and blank placeholder art (empty materials, named clips and sounds of a fixed length).
+using System.Reflection;
 using UnityEngine;
 
 static class Kit
@@ -131,5 +132,11 @@ static class Kit
 		settings.isMusicContinous = true;
 		settings.soundButton = soundButton;
 		return settings;
+	}
+
+	/// <summary>A private serialized field, as the scene file would fill it.</summary>
+	public static void SetField(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }

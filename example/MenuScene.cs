@@ -5,7 +5,6 @@
 // behind its buttons. The house ad (Popup) has its own camera, layer and world region, and
 // MenuScript's older 3D pages lie far below, where no camera looks.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 static partial class Scenes
@@ -149,11 +148,11 @@ static partial class Scenes
 		pages.levelButtonParents = levelParents;
 
 		var input = Engine.SceneObjects().First(g => g.name == "AndroidInput").GetComponent<AndroidInput>();
-		MenuWire(input, "mainMenuMover", mover);
-		MenuWire(input, "birthdaysBackButton", backs[0]);
-		MenuWire(input, "birthday1BackButton", backs[1]);
-		MenuWire(input, "birthday2BackButton", backs[2]);
-		MenuWire(input, "birthday3BackButton", backs[3]);
+		Kit.SetField(input, "mainMenuMover", mover);
+		Kit.SetField(input, "birthdaysBackButton", backs[0]);
+		Kit.SetField(input, "birthday1BackButton", backs[1]);
+		Kit.SetField(input, "birthday2BackButton", backs[2]);
+		Kit.SetField(input, "birthday3BackButton", backs[3]);
 
 		Kit.Obj("MainMenuDataContainer").AddComponent<MainMenuDataContainer>().giftPanel = giftPanel;
 		var inventory = Kit.Obj("PlayerInventory").AddComponent<PlayerInventory>();
@@ -252,11 +251,5 @@ static partial class Scenes
 		foreach (var part in new[] { popup.Icon, popup.Banner, yes, no }) Kit.Look(part, part.name);
 		popup.TextYes = Kit.Obj("TextYes", yes.transform).AddComponent<TextMesh>();
 		popup.TextNo = Kit.Obj("TextNo", no.transform).AddComponent<TextMesh>();
-	}
-
-	/// <summary>Sets a private serialized field, as the scene file would.</summary>
-	static void MenuWire(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }
