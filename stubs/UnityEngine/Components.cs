@@ -148,7 +148,6 @@ namespace UnityEngine
 			get { var first = material; return shared.ToArray(); }
 			set { shared = value.ToArray(); instanced = true; }
 		}
-		public Material[] sharedMaterials { get { return shared.ToArray(); } set { shared = value.ToArray(); instanced = false; } }
 
 		internal override void CopyFrom(Component source, Func<object, object> map)
 		{
@@ -164,7 +163,6 @@ namespace UnityEngine
 		internal readonly Vector3[] positions = new Vector3[2];
 		public Color startColor = Color.white, endColor = Color.white;
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 

@@ -16,7 +16,7 @@ namespace UnityEngine
 	public enum ThreadPriority { Low, BelowNormal, Normal, High }
 	public enum RuntimePlatform { Android = 11 }
 	public enum SystemLanguage { English = 10, Turkish = 37 }
-	public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, A = 97, Menu = 319 }
+	public enum KeyCode { None = 0, Escape = 27, A = 97, Menu = 319 }
 
 	public static class Time
 	{
@@ -25,41 +25,37 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float timeSinceLevelLoad { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
-		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get { return Engine.Frame; } }
 
 		internal static void Advance(float dt)
 		{
 			deltaTime = dt * timeScale;
 			time += deltaTime;
 			timeSinceLevelLoad += deltaTime;
-			realtimeSinceStartup += dt;
 		}
-		internal static void Reset() { time = deltaTime = timeSinceLevelLoad = realtimeSinceStartup = 0; timeScale = 1; }
+		internal static void Reset() { time = deltaTime = timeSinceLevelLoad = 0; timeScale = 1; }
 	}
 
 	/// <summary>Set by the host; a press or release counts for the next frame only.</summary>
 	public static class Input
 	{
 		static bool held, down, up;
-		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; private set; }
 
 		public static bool GetMouseButton(int button) { return button == 0 && held; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
 		public static void MoveMouse(Vector2 screenPoint) { mousePosition = screenPoint; }
 		public static void PressMouse(Vector2 screenPoint) { mousePosition = screenPoint; held = down = true; }
 		public static void ReleaseMouse(Vector2 screenPoint) { mousePosition = screenPoint; held = false; up = true; }
-		public static void PressKey(KeyCode key) { keysHeld.Add(key); keysDown.Add(key); }
-		public static void ReleaseKey(KeyCode key) { keysHeld.Remove(key); keysUp.Add(key); }
+		public static void PressKey(KeyCode key) { keysDown.Add(key); }
+		public static void ReleaseKey(KeyCode key) { keysUp.Add(key); }
 
 		internal static void EndFrame() { down = up = false; keysDown.Clear(); keysUp.Clear(); }
-		internal static void Reset() { EndFrame(); held = false; keysHeld.Clear(); mousePosition = Vector3.zero; }
+		internal static void Reset() { EndFrame(); held = false; mousePosition = Vector3.zero; }
 	}
 
 	/// <summary>A phone held upright.</summary>

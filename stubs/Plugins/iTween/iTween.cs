@@ -12,9 +12,6 @@ public class iTween : MonoBehaviour
 	{
 		linear,
 		spring,
-		easeInQuad,
-		easeOutQuad,
-		easeInOutQuad,
 	}
 
 	enum Kind { Move, Scale, Fade }
@@ -187,12 +184,6 @@ public class iTween : MonoBehaviour
 			case EaseType.spring:
 				// A damped swing that overshoots the target and settles on it at t = 1.
 				return (float)(1.0 - Math.Cos(t * Math.PI * 4.5) * Math.Exp(-6.0 * t));
-			case EaseType.easeInQuad:
-				return t * t;
-			case EaseType.easeOutQuad:
-				return t * (2f - t);
-			case EaseType.easeInOutQuad:
-				return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
 			default:
 				return t;
 		}
