@@ -329,16 +329,7 @@ public class ActionTests
 	public void A7_GameOverButtonsReplayGoHomeShowTheTopListAndShare()
 	{
 		Start("ActionScene");
-		foreach (var t in new[] { "Button_ReplayAction ActionScene", "ActionButtonRestart ActionScene", "ActionButtonHome Menu", "ActionButtonHighscore Highscore" })
-		{
-			GameHost.Load("ActionScene");
-			GameHost.Wait(0.5f);
-			var board = GridManager.instance;
-			Assert.True(GameHost.Tap(t.Split(' ')[0]));
-			GameHost.Wait(0.5f);
-			Assert.Equal(t.Split(' ')[1], Application.loadedLevelName);
-			Assert.False(board);
-		}
+		Play.ButtonsLoad("ActionScene", "Button_ReplayAction ActionScene", "ActionButtonRestart ActionScene", "ActionButtonHome Menu", "ActionButtonHighscore Highscore");
 		Assert.Equal("TOP 10 ACTION", Play.Label("ScoreListName"));
 
 		GameHost.Load("ActionScene");

@@ -13,17 +13,9 @@ public class ArcadeHighscoreTests
 	public void R1_ArcadeButtonsReplayGoBackShowTheTopListAndShare()
 	{
 		Play.Start();
-		foreach (var t in new[] { "BtnReplay ArcadeScene", "ArcadeButtonRestart ArcadeScene", "ArcadeButtonHome Menu", "ArcadeButtonHighscore Highscore", "BtnGameBack Menu" })
-		{
-			GameHost.Load("ArcadeScene");
-			GameHost.Wait(0.5f);
-			var board = GridManager.instance;
-			Assert.True(GameHost.Tap(t.Split(' ')[0]));
-			GameHost.Wait(0.5f);
-			Assert.Equal(t.Split(' ')[1], Application.loadedLevelName);
-			Assert.False(board);
-			if (t.StartsWith("ArcadeButtonHighscore")) Assert.Equal("TOP 10 ARCADE", Play.Label("ScoreListName"));
-		}
+		Play.ButtonsLoad("ArcadeScene", "BtnReplay ArcadeScene", "ArcadeButtonRestart ArcadeScene", "ArcadeButtonHome Menu", "ArcadeButtonHighscore Highscore");
+		Assert.Equal("TOP 10 ARCADE", Play.Label("ScoreListName"));
+		Play.ButtonsLoad("ArcadeScene", "BtnGameBack Menu");
 		Assert.False(Engine.QuitRequested);
 		GameHost.Key(KeyCode.Escape);
 		Assert.True(Engine.QuitRequested);

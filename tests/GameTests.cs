@@ -4,13 +4,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static ActionTests;
+using static Play;
 
 /// <summary>Scene Game, the puzzle level: its start, the 3D buttons (undo, hint), the gift boxes, the
 /// level-finish buttons and the hint shop.</summary>
 public class GameTests
 {
-	internal static string I(string key, int value) { return "i\t" + key + "\t" + value; }
-
 	/// <summary>Level <paramref name="level"/> on a later run: tutorials done, 3 hints, 20000 coins
 	/// (later prefs lines win).</summary>
 	internal static void Level(int level, params string[] prefs)
@@ -25,7 +24,6 @@ public class GameTests
 	static readonly string[] Finished = { I("LastFinishedLevel", 6), "s\t5UnlockedGift\tGift1_3", I("5GiftIndex", 0) };
 
 	static void Tap(string name) { Assert.True(GameHost.Tap(name), "cannot tap " + name); GameHost.Wait(0.5f); }
-	static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
 	static bool HintShown { get { return new[] { "VerticalHint", "HorizontalHint" }.Any(n => GameObject.Find(n).transform.position.x < 1000); } }
 	static Transform Gift(int box) { return GameObject.Find("GiftBox" + box).transform.Cast<Transform>().FirstOrDefault(t => t.name.EndsWith("(Clone)")); }
 

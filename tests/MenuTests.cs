@@ -3,12 +3,11 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class MenuTests
 {
 	const string NoAds = "s\tAdvertise\t{\"1\":\"1\",\"2\":\"1\"}", TutorialDone = "i\tTutorialOpenPuzzle\t1";
-
-	static string I(string key, int value) { return "i\t" + key + "\t" + value; }
 
 	static string[] Gifts(int collection, int count)
 	{
@@ -22,11 +21,9 @@ public class MenuTests
 		GameHost.Wait(1);
 	}
 
-	/// <summary>A new process with the prefs this one saved (and later lines over them).</summary>
 	static void Restart(params string[] prefs)
 	{
-		PlayerPrefs.Save();
-		Play.Start(1, File.ReadAllLines(Path.Combine(Path.GetTempPath(), "game-test-prefs.txt")).Concat(prefs).ToArray());
+		Play.Restart(prefs);
 		GameHost.Wait(1);
 	}
 
@@ -44,8 +41,6 @@ public class MenuTests
 		for (int i = 0; i < 300 && GameHost.Ads.Clicks.Count < count; i++) System.Threading.Thread.Sleep(10);
 		return GameHost.Ads.Clicks.Select(c => c.AdId).ToArray();
 	}
-
-	static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
 
 	static int Count(string log) { return Engine.LogLines.Count(l => l.Contains(log)); }
 

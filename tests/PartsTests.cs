@@ -7,18 +7,13 @@ using UnityEngine;
 using Xunit;
 using static ActionTests;
 using static GameTests;
+using static Play;
 
 /// <summary>The parts: gift data and the player's progress, and the visual helpers where the scenes
 /// use them (or on a small object when none does).</summary>
 public class PartsTests
 {
 	static List<GameObject> Objects(string name) { return Engine.SceneObjects().Where(g => g.name == name).ToList(); }
-
-	static void Restart()
-	{
-		PlayerPrefs.Save();
-		Play.Start(1, File.ReadAllLines(Path.Combine(Path.GetTempPath(), "game-test-prefs.txt")));
-	}
 
 	[Fact]
 	public void P1_GiftCollectionsQualitiesPricesDropChancesAndLoadedPrefabs()

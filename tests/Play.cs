@@ -26,11 +26,39 @@ static class Play
 		if (initial == null) initial = fields.ToDictionary(f => f, f => f.GetValue(null));
 		foreach (var f in fields) f.SetValue(null, initial[f]);
 		FacebookAndroid.inbox.Clear();
-		var file = Path.Combine(Path.GetTempPath(), "game-test-prefs.txt");
-		File.WriteAllLines(file, prefs);
+		File.WriteAllLines(PrefsFile, prefs);
 		Engine.LogHandler = null;
-		GameHost.Start(seed, file);
+		GameHost.Start(seed, PrefsFile);
 		AssemblyCSharp.Player.LoadProgress();
+	}
+
+	static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "game-test-prefs.txt");
+
+	/// <summary>A new process with the prefs this one saved (and later lines over them).</summary>
+	public static void Restart(params string[] prefs)
+	{
+		PlayerPrefs.Save();
+		Start(1, File.ReadAllLines(PrefsFile).Concat(prefs).ToArray());
+	}
+
+	/// <summary>A prefs file line for an int.</summary>
+	public static string I(string key, int value) { return "i\t" + key + "\t" + value; }
+	public static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
+
+	/// <summary>Each "Button Scene" pair: from a new board scene, the button's tap reaches that scene
+	/// and the board is gone.</summary>
+	public static void ButtonsLoad(string boardScene, params string[] buttonAndScene)
+	{
+		foreach (var t in buttonAndScene)
+		{
+			GameHost.Load(boardScene);
+			GameHost.Wait(0.5f);
+			var board = GridManager.instance;
+			Assert.True(GameHost.Tap(t.Split(' ')[0]));
+			GameHost.Wait(0.5f);
+			Assert.Equal(t.Split(' ')[1], Application.loadedLevelName);
+			Assert.False(board);
+		}
 	}
 
 	public static T Find<T>(string name) where T : Component
