@@ -64,7 +64,7 @@ static class Board
 		gm.coinTextGo = Kit.Obj("CoinText", null, -2.6f, 7.2f, -1);
 		gm.coinTextGo.AddComponent<TextMesh>();
 
-		gm.last10SecondsAudio = new AudioClip("last10seconds", 1f);
+		gm.last10SecondsAudio = new AudioClip("last10seconds", 10f);
 		gm.bonusTimeAudio = new AudioClip("bonusTime", 1f);
 		var sounds = Kit.Obj("Sounds");
 		gm.explosionAudioSources = new AudioSource[5];
@@ -76,7 +76,11 @@ static class Board
 		// The strip along the top of the screen: score, time and the combo bar (labels only).
 		gm.scoreTextGo = Kit.Label("ScoreText", ui, 100, 780, "SCORE: 0").gameObject;
 		var time = Kit.Label("TimeText", ui, 400, 780, "02:01");
-		Kit.Anim(time.gameObject, "TimeWarning");
+		// The warning clip runs through the last 11 s; its event plays the last-10-seconds sound
+		// when 10 s are left.
+		var warning = new AnimationClip("TimeWarning", 11f);
+		warning.AddEvent(new AnimationEvent { functionName = "PlayClip", time = 1f });
+		Kit.Anim(time.gameObject).AddClip(warning, warning.name);
 		time.gameObject.AddComponent<AnimationEvents>().last10secondsaudio = gm.last10SecondsAudio;
 		gm.timeTextGo = time.gameObject;
 		gm.timeFilledSprite = Kit.Ui("TimeBar", ui, 400, 765).AddComponent<UIFilledSprite>();

@@ -10,7 +10,8 @@ static partial class Scenes
 	{
 		UICamera uiCamera;
 		var ui = Common(out uiCamera);
-		Board.Build(ui, "Camera");
+		// The level's goal: a few swaps' score (GameScript ends the level when the board meets it).
+		Board.Build(ui, "Camera").goalScore = 9;
 		Kit.BoardCam("MainCamera");
 		Buttons3D("BtnReplay", "BtnUndo", "BtnHint", "BtnGameBack");
 		Kit.Obj("TopListScript").AddComponent<TopListScript>();
@@ -32,7 +33,7 @@ static partial class Scenes
 
 		// The hint shop: its buttons in front of the strip's other buttons; the no-money popup sits
 		// outside it, since the shop closes as the popup opens.
-		var noMoney = Kit.Off(Kit.Label("NoMoneyPopup", ui, 240, 170, "NOT ENOUGH COINS").gameObject);
+		var noMoney = Popup("NoMoneyPopup", ui, 170, "NOT ENOUGH COINS");
 		var noMoneyAudio = Kit.Sound(noMoney, "noMoney");
 		var shop = Kit.Ui("HintShop", ui, 240, 100);
 		var shopButtons = new[] { "ButtonBuy1Hint", "ButtonBuy5Hint", "ButtonBuy10Hint", "ButtonBuy50Hint" }
@@ -53,7 +54,7 @@ static partial class Scenes
 		game.tutorialLevel2 = buttons.tutorialLevel2 = tutorial2;
 		buttons.tutorialLevel3 = tutorial3;
 		buttons.hintShopRoot = shop.transform;
-		game.birthdayFinishedPanel = Kit.Off(Kit.Label("BirthdayFinishedPanel", ui, 240, 160, "BIRTHDAY FINISHED!").gameObject);
+		game.birthdayFinishedPanel = Popup("BirthdayFinishedPanel", ui, 160, "BIRTHDAY FINISHED!");
 
 		// Gifts: the prefabs GiftGenerator hands out, also the Resources GiftLoader and
 		// GiftBoxEventHandler load.
@@ -64,7 +65,7 @@ static partial class Scenes
 		Kit.Obj("Label", giftCoin.transform).AddComponent<UILabel>();
 		var generator = Kit.Obj("GiftGenerator").AddComponent<GiftGenerator>();
 		generator.tutorialLevel1 = tutorial1;
-		generator.congratsScreen = Kit.Off(Kit.Label("CongratsScreen", ui, 240, 170, "CONGRATULATIONS! +500").gameObject);
+		generator.congratsScreen = Popup("CongratsScreen", ui, 170, "CONGRATULATIONS! +500");
 		Kit.SetField(generator, "firstBirthdayGifts", gifts[0]);
 		Kit.SetField(generator, "secondBirthdyGifts", gifts[1]);
 		Kit.SetField(generator, "thirdBirthdayGifts", gifts[2]);
@@ -74,7 +75,8 @@ static partial class Scenes
 		// Opened gifts go to layer GiftLayer, seen by their own camera in front of the UI.
 		Kit.Cam("GiftCamera", "Untagged", new Vector3(1000, 0, -10), Screen.height / 2f, 1 << Kit.GiftLayer, 2);
 
-		// The gift boxes, below the 3D buttons, and what shows once one is opened.
+		// The gift boxes, below the 3D buttons, and what shows once one is opened. The boxes and
+		// SELECT YOUR GIFT are hidden until the level is finished.
 		var handlerGo = Kit.Ui("GiftBoxes", ui, 240, 215);
 		var handler = handlerGo.AddComponent<GiftBoxEventHandler>();
 		handler.giftBoxes = new GameObject[3];
@@ -86,14 +88,14 @@ static partial class Scenes
 			var boxBase = Kit.Ui("GiftBoxBase", box.transform, x, 205);
 			Kit.Look(Kit.Ui("BaseBack", boxBase.transform, x, 205), "BaseBack");
 			Kit.Look(Kit.Ui("BaseFront", boxBase.transform, x, 205), "BaseFront");
-			handler.giftBoxes[i] = box;
+			handler.giftBoxes[i] = Kit.Off(box);
 		}
 		var confetti = Kit.Ui("ConfettiParticleSystem", ui, 240, 215).AddComponent<ParticleSystem>();
 		confetti.playOnAwake = false;
 		handler.confettiParticleSystem = confetti;
 		handler.giftOpeningAudio = new AudioClip("giftOpening", 1f);
 		handler.gameFinishedOverlayAnimation = Kit.Anim(Kit.Ui("GameFinishedOverlay", ui, 240, 215), "GameFinishedShow");
-		handler.selectYourGiftLabel = Kit.Label("SelectYourGift", ui, 240, 170, "SELECT YOUR GIFT").gameObject;
+		handler.selectYourGiftLabel = Kit.Off(Kit.Label("SelectYourGift", ui, 240, 170, "SELECT YOUR GIFT").gameObject);
 		handler.undoButton = Engine.SceneObjects().First(g => g.name == "BtnUndo");
 		handler.hintButton = Engine.SceneObjects().First(g => g.name == "BtnHint");
 
@@ -109,6 +111,14 @@ static partial class Scenes
 		var nextTest = Kit.Collider(Kit.Ui("NextLevelButtonTEST", ui, 440, 165), 60, 24);
 		Kit.Label("Label", nextTest.transform, 440, 165, "NEXT");
 		nextTest.AddComponent<NextLevelButtonTEST>();
+	}
+
+	/// <summary>A hidden popup label with a button "Close<name>" that hides it.</summary>
+	static GameObject Popup(string name, Transform ui, float y, string text)
+	{
+		var popup = Kit.Label(name, ui, 240, y, text).gameObject;
+		MenuToggle("Close" + name, popup.transform, 240, 140, popup);
+		return Kit.Off(popup);
 	}
 
 	/// <summary>A tutorial (its name selects it) whose items are hidden labels named after the steps.</summary>

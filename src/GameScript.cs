@@ -1,8 +1,10 @@
+using System.Collections;
+using AssemblyCSharp;
 using UnityEngine;
 
 /// <summary>
 /// The puzzle level in scene Game: which level is played, and the undo, hint and next-level
-/// actions of its buttons. The level is played on the box board (GridManager).
+/// actions of its buttons, and its end. The level is played on the box board (GridManager).
 /// </summary>
 public class GameScript : MonoBehaviour
 {
@@ -16,11 +18,72 @@ public class GameScript : MonoBehaviour
     public Tutorial tutorialLevel2;
     public GameObject birthdayFinishedPanel;
 
+    private bool levelEnded;
+
     private void Awake()
     {
         instance = this;
         // Read here, not in Start: GiftBoxEventHandler.Start already needs it.
         levelToPlay = PlayerPrefs.GetInt("LevelToTest", 0);
+    }
+
+    private void Start()
+    {
+        // A level finished before shows its boxes at once, GiftBoxEventHandler its gift on one.
+        if (Player.GetPuzzleLevelProgress() > levelToPlay)
+        {
+            ShowGiftBoxes();
+        }
+    }
+
+    /// <summary>
+    /// The board's goal met before its time runs out finishes the level; the time running out
+    /// first loses it, with no gift and no high score. Either way the board stops.
+    /// </summary>
+    private void Update()
+    {
+        var board = GridManager.instance;
+        if (levelEnded || board == null)
+        {
+            return;
+        }
+        if (board.IsGoalMet())
+        {
+            StartCoroutine(FinishLevel());
+        }
+        else if (board.remainingTime <= 0f)
+        {
+            Debug.Log("Level lost");
+        }
+        else
+        {
+            return;
+        }
+        levelEnded = true;
+        board.isGameOver = true;
+    }
+
+    /// <summary>
+    /// Undo and hint hide and the finish overlay plays; only then do the gift boxes show.
+    /// </summary>
+    private IEnumerator FinishLevel()
+    {
+        var handler = GiftBoxEventHandler.instance;
+        handler.undoButton.SetActive(false);
+        handler.hintButton.SetActive(false);
+        handler.gameFinishedOverlayAnimation.Play();
+        yield return new WaitForSeconds(handler.gameFinishedOverlayAnimation.clip.length);
+        ShowGiftBoxes();
+    }
+
+    private void ShowGiftBoxes()
+    {
+        var handler = GiftBoxEventHandler.instance;
+        foreach (var box in handler.giftBoxes)
+        {
+            box.SetActive(true);
+        }
+        handler.selectYourGiftLabel.SetActive(!handler.boxOpened);
     }
 
     public void MakeUndo()

@@ -150,15 +150,15 @@ sealed class GiftGenerator : MonoBehaviour
             StartCoroutine(tutorialLevel1.NextItem(0.75f));
         GameObject giftPrefab;
         int birthday = 1;
-        if (GameScript.instance.levelToPlay <= 40)
+        if (GameScript.instance.levelToPlay < 40)
         {
             birthday = 1;
         }
-        else if (GameScript.instance.levelToPlay > 40 && GameScript.instance.levelToPlay <= 70)
+        else if (GameScript.instance.levelToPlay >= 40 && GameScript.instance.levelToPlay < 70)
         {
             birthday = 2;
         }
-        else if (GameScript.instance.levelToPlay > 70 && GameScript.instance.levelToPlay <= 100)
+        else if (GameScript.instance.levelToPlay >= 70 && GameScript.instance.levelToPlay < 100)
         {
             birthday = 3;
         }

@@ -91,7 +91,7 @@ public class GridManager : MonoBehaviour
 
     
     float gameDuration = 121f;
-    float remainingTime = 60f;
+    internal float remainingTime = 60f;
     float previousRemainingTime = 60f;
     float hintTimer;
     float lastInputTime;
@@ -1780,7 +1780,7 @@ public class GridManager : MonoBehaviour
         }
     }
 
-    bool IsGoalMet()
+    internal bool IsGoalMet()
     {
         return score >= goalScore;
     }
@@ -1858,7 +1858,8 @@ public class GridManager : MonoBehaviour
             canvas.SetActive(false);
         }
 
-        if (remainingTime > 0f)
+        // A board that is over (a finished puzzle level) keeps its time.
+        if (remainingTime > 0f && !isGameOver)
         {
             UpdateComboBar();
 
@@ -1878,29 +1879,32 @@ public class GridManager : MonoBehaviour
                 timeFilledSprite.fillAmount = remainingTime / gameDuration;
             }
         }
-        else
+        // In scene Game the puzzle level (GameScript) ends the board instead.
+        else if (Application.loadedLevelName != "Game")
         {
 
             // When time runs out with the goal met, a new goal gives more time and the game goes
             // on. Otherwise isGameOver makes this block run only once. It records the high
-            // score, pays out coins and shows the overlay.
+            // score of its mode (ArcadeScene's round is the arcade one), pays out coins and shows
+            // the overlay.
             if (!isGameOver && IsGoalMet())
             {
                 SetNewGoal();
             }
             else if (!isGameOver)
             {
+                var mode = Application.loadedLevelName == "ArcadeScene" ? Highscore.ScoreMode.Arcade : Highscore.ScoreMode.Action;
                 scoreLabel.text = "SCORE: " + score;
-                if (score > Highscore.GetHighScore(Highscore.ScoreMode.Action))
+                if (score > Highscore.GetHighScore(mode))
                 {
                     highScoreMadeLabel.SetActive(true);
                     highScoreMadeLabel.animation.Play();
                 }
 
-                Highscore.SetScore(score, Highscore.ScoreMode.Action);
-                highScoreLabel.text = "HIGHSCORE: " + Highscore.GetHighScore(Highscore.ScoreMode.Action);
+                Highscore.SetScore(score, mode);
+                highScoreLabel.text = "HIGHSCORE: " + Highscore.GetHighScore(mode);
                 Debug.Log(score);
-                Debug.Log(Highscore.GetHighScore(Highscore.ScoreMode.Action));
+                Debug.Log(Highscore.GetHighScore(mode));
 
                 // The count starts from the coin total before this game's coins are added on the
                 // next line.
@@ -1911,7 +1915,7 @@ public class GridManager : MonoBehaviour
                 isGameOver = true;
 
                 #region Send to Top List
-                TopListScript.instance.SendScore(score.ToString(), "action", FacebookSceneClient.playerName);
+                TopListScript.instance.SendScore(score.ToString(), mode == Highscore.ScoreMode.Arcade ? "arcade" : "action", FacebookSceneClient.playerName);
                 #endregion
 
                 Debug.Log("game over");

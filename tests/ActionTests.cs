@@ -293,7 +293,7 @@ public class ActionTests
 		Assert.Equal(140f, PlayerPrefs.GetFloat("actionHighScore"));
 		Assert.Equal(17, PlayerPrefs.GetInt("coinCount"));
 		Assert.Equal(17, PlayerInventory.Instance.CoinCount);
-		Assert.True(Play.Logged("AdMobAndroid.displayInterstital()"));
+		Assert.True(Play.Logged("ChartBoostAndroid.showInterstitial(gameover)"));
 		GameHost.Wait(3);
 		Assert.Equal("TOTAL COINS: 17", Play.Label("GameOverCoins"));
 		WaitFor(() => TopList("action").Contains("TIMEOUT 140"));

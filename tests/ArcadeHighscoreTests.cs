@@ -117,6 +117,19 @@ public class ArcadeHighscoreTests
 	}
 
 	[Fact]
+	public void ArcadeRoundTimeOutRecordsTheArcadeBestAndPostsToTheArcadeList()
+	{
+		Start("ArcadeScene", "s\tProfileName\tARCADER");
+		GridManager.instance.score = 60;
+		GameHost.Wait(121);
+		Assert.Equal("HIGHSCORE: 60", Play.Label("GameOverHighScore"));
+		Assert.Equal(60f, Highscore.GetHighScore(Highscore.ScoreMode.Arcade));
+		Assert.Equal(0f, Highscore.GetHighScore(Highscore.ScoreMode.Action));
+		WaitFor(() => TopList("arcade").Contains("ARCADER 60"));
+		Assert.DoesNotContain("ARCADER 60", TopList("action"));
+	}
+
+	[Fact]
 	public void HighscoreKeepsEachModesBestAndPostsOnlyANewOne()
 	{
 		Play.Start(1, "f\tactionHighScore\t100");

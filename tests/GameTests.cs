@@ -27,6 +27,20 @@ public class GameTests
 	static bool HintShown { get { return new[] { "VerticalHint", "HorizontalHint" }.Any(n => GameObject.Find(n).transform.position.x < 1000); } }
 	static Transform Gift(int box) { return GameObject.Find("GiftBox" + box).transform.Cast<Transform>().FirstOrDefault(t => t.name.EndsWith("(Clone)")); }
 
+	/// <summary>Meets the level's goal with lines of three, then waits out the finish overlay.</summary>
+	internal static void Finish()
+	{
+		while (!GridManager.instance.IsGoalMet())
+		{
+			var rows = Base.ToArray();
+			rows[6] = "RRTYGRB";
+			SetBoard(rows);
+			Swap(0, 2, 1, 2);
+			GameHost.Wait(1);
+		}
+		GameHost.Wait(1.5f);
+	}
+
 	/// <summary>Seeds Random so that its next two float rolls (gift dice, coin dice) satisfy want.</summary>
 	static void Roll(Func<float, float, bool> want)
 	{
@@ -50,6 +64,7 @@ public class GameTests
 			Assert.Equal(level, GameScript.instance.levelToPlay);
 			for (int t = 0; t < 3; t++) Assert.Equal(t == level, Play.Active(first[t]));
 		}
+		Finish();
 		Tap("GiftBox0");
 		Assert.False(Play.Active("2SelectGift"));
 		GameHost.Wait(0.5f);
@@ -61,6 +76,7 @@ public class GameTests
 		Assert.Equal("Gift1_3(Clone)", Gift(0).name);
 		Assert.Equal(Kit.GiftLayer, Gift(0).gameObject.layer);
 		Assert.Null(Gift(1));
+		Assert.True(Play.Active("GiftBox1"));
 		Assert.True(Play.Active("LevelFinishMenuButtons"));
 		Assert.False(Play.Active("SelectYourGift"));
 	}
@@ -162,9 +178,32 @@ public class GameTests
 	}
 
 	[Fact]
-	public void G4_OneGiftBoxOpensItsGiftIsUnlockedSavedWithTheBoxAndAnimated()
+	public void G4_MetGoalStopsTheBoardThenOneGiftBoxOpensItsGiftIsUnlockedSavedWithTheBoxAndAnimated()
 	{
 		Level(5);
+		Assert.Equal(9, GridManager.instance.goalScore);
+		string[] boxesAndLabel = { "GiftBox0", "GiftBox1", "GiftBox2", "SelectYourGift" };
+		Assert.All(boxesAndLabel, n => Assert.False(Play.Active(n)));
+		var rows = Base.ToArray();
+		rows[6] = "RRTYGRB";
+		SetBoard(rows);
+		GridManager.instance.score = 6;
+		Swap(0, 2, 1, 2);
+		GameHost.Wait(0.5f);
+		Assert.True(GridManager.instance.isGameOver);
+		Assert.False(Play.Active("BtnUndo"));
+		Assert.False(Play.Active("BtnHint"));
+		Assert.True(Play.Find<Animation>("GameFinishedOverlay").isPlaying);
+		Assert.All(boxesAndLabel, n => Assert.False(Play.Active(n)));
+		var time = Play.Label("TimeText");
+		BoxGameObject a = Box(3, 0), b = Box(3, 1);
+		Swap(3, 0, 3, 1);
+		GameHost.Wait(1);
+		Assert.Same(a, Box(3, 0));
+		Assert.Same(b, Box(3, 1));
+		Assert.Equal(time, Play.Label("TimeText"));
+		Assert.All(boxesAndLabel, n => Assert.True(Play.Active(n)));
+
 		var box = GameObject.Find("GiftBox1").transform;
 		var cover = box.Find("GiftBoxCover").position;
 		Roll((d, c) => d > 0.5f);
@@ -195,16 +234,37 @@ public class GameTests
 	}
 
 	[Fact]
+	public void TimeOutBeforeTheGoalLosesTheLevelWithNoGiftHighScoreOrTopListPostAndReplayPlaysItAgain()
+	{
+		Level(5);
+		var board = GridManager.instance;
+		GameHost.Wait(121);
+		Assert.True(board.isGameOver);
+		Assert.True(Play.Logged("Level lost"));
+		Assert.False(Play.Logged("game over"));
+		Assert.All(new[] { "GiftBox0", "SelectYourGift", "LevelFinishMenuButtons" }, n => Assert.False(Play.Active(n)));
+		Assert.Equal("SCORE: 0", Play.Label("GameOverScore"));
+		Assert.False(PlayerPrefs.HasKey("actionHighScore"));
+		Assert.Equal(0, Pref("LastFinishedLevel"));
+		GameHost.TapAt(-2.4f, 0);
+		GameHost.Wait(1);
+		Assert.False(board);
+		Assert.Equal(5, GameScript.instance.levelToPlay);
+		Assert.False(GridManager.instance.isGameOver);
+	}
+
+	[Fact]
 	public void GiftDiceGiveCoinsByTheSecondRollOrAGiftOfTheLevelsBirthdayByQuality()
 	{
 		// level, gift dice range, coin dice range, what the box holds (+coins, or gift names first-last)
 		foreach (var t in new[] { "5 .48 .5 .38 .4 +50", "5 0 .5 .68 .7 +100", "5 0 .5 .88 .9 +250", "5 0 .5 .9 .92 +500",
-			"5 .5 .52 0 1 Gift0_0-2", "5 .78 .8 0 1 Gift0_0-2", "40 .8 .82 0 1 Gift0_3-5", "41 .91 .93 0 1 Gift1_3-5",
-			"70 .93 .95 0 1 Gift1_6-8", "71 .96 .98 0 1 Gift2_6-8", "100 .98 1 0 1 Gift2_9-9", "0 0 .5 0 1 Gift0_0-2", "0 .98 1 0 1 Gift0_0-2" })
+			"5 .5 .52 0 1 Gift0_0-2", "5 .78 .8 0 1 Gift0_0-2", "39 .8 .82 0 1 Gift0_3-5", "40 .91 .93 0 1 Gift1_3-5",
+			"69 .93 .95 0 1 Gift1_6-8", "70 .96 .98 0 1 Gift2_6-8", "99 .98 1 0 1 Gift2_9-9", "0 0 .5 0 1 Gift0_0-2", "0 .98 1 0 1 Gift0_0-2" })
 		{
 			var f = t.Split(' ');
 			var r = f.Take(5).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 			Level((int)r[0]);
+			Finish();
 			Roll((d, c) => d > r[1] && d < r[2] && c > r[3] && c < r[4]);
 			Tap("GiftBox0");
 			var name = Gift(0).name.Replace("(Clone)", "");
@@ -217,6 +277,11 @@ public class GameTests
 			else Assert.True(name.StartsWith(f[5].Substring(0, 6)) && name[6] >= f[5][6] && name[6] <= f[5][8], t + " gave " + name);
 			Assert.Equal(20000 + coins, Pref("coinCount"));
 			Assert.Equal(coins == 500, Play.Active("CongratsScreen"));
+			if (coins == 500)
+			{
+				Tap("CloseCongratsScreen");
+				Assert.False(Play.Active("CongratsScreen"));
+			}
 		}
 	}
 
@@ -228,6 +293,7 @@ public class GameTests
 		{
 			var n = t.Split(' ').Select(int.Parse).ToArray();
 			Level(n[0], I("LastFinishedLevel", n[1]));
+			Finish();
 			Tap("GiftBox" + n[2]);
 			var name = Gift(n[2]).name;
 			Assert.Equal(n[2], Pref(n[0] + "GiftIndex"));
@@ -277,6 +343,11 @@ public class GameTests
 			Assert.Equal(end, Play.Active("BirthdayFinishedPanel"));
 			Assert.Equal(end ? level : level + 1, Pref("LevelToTest"));
 			Assert.Equal(end, (bool)game);
+			if (end)
+			{
+				Tap("CloseBirthdayFinishedPanel");
+				Assert.False(Play.Active("BirthdayFinishedPanel"));
+			}
 		}
 	}
 
@@ -312,6 +383,11 @@ public class GameTests
 				Assert.Equal(paid ? hints : 0, Pref("hintCount"));
 				Assert.Equal(paid, Play.Active("HintShop"));
 				Assert.Equal(!paid, Play.Active("NoMoneyPopup"));
+				if (!paid)
+				{
+					Tap("CloseNoMoneyPopup");
+					Assert.False(Play.Active("NoMoneyPopup"));
+				}
 			}
 		}
 	}

@@ -283,8 +283,10 @@ public class MenuTests
 	{
 		Menu(I("RunCount", 1));
 		Assert.True(Play.Logged("ChartBoostAndroid.init("));
+		Assert.True(Play.Logged("chart received"));
 		Interstitials.showAd();
-		Assert.Equal(1, Count("AdMobAndroid.displayInterstital"));
+		Assert.Equal(1, Count("ChartBoostAndroid.showInterstitial(gameover)"));
+		Assert.Equal(0, Count("AdMobAndroid.displayInterstital"));
 		GameHost.Wait(6);
 		Tap("RateButton");
 		Assert.True(Play.Logged("Application.OpenURL market://details?id="));
@@ -350,19 +352,19 @@ public class MenuTests
 		string today = DateTime.UtcNow.ToShortDateString();
 		Menu(I(today, 1));
 		for (int i = 0; i < 5; i++) Interstitials.showAd();
-		Assert.Equal(2, Count("AdMobAndroid.displayInterstital"));
+		Assert.Equal(2, Count("ChartBoostAndroid.showInterstitial"));
 		Assert.Equal(3, Pref(today));
 
 		Menu();
 		Interstitials.showAd();
-		Assert.Equal(1, Count("AdMobAndroid.displayInterstital"));
+		Assert.Equal(1, Count("ChartBoostAndroid.showInterstitial"));
 		GoogleIAB.paidPurchasesForTest = 1;
 		Tap("ButtonShop");
 		Tap("BuyButton1");
 		Assert.True(IABManager.isAnyPurchase);
 		Interstitials.showAd();
 		Interstitials.showAd();
-		Assert.Equal(1, Count("AdMobAndroid.displayInterstital"));
+		Assert.Equal(1, Count("ChartBoostAndroid.showInterstitial"));
 	}
 
 	[Fact]

@@ -145,13 +145,16 @@ public class PartsTests
 		GameHost.Wait(0.6f);
 		Assert.Empty(Objects("CoinExplosion(Clone)"));
 
-		var time = GameObject.Find("TimeText");
-		time.SendMessage("PlayClip");
-		Assert.Equal("last10seconds", Objects("One shot audio").Single().audio.clip.name);
-		GameHost.Wait(1.1f);
+		// The clock plays the warning clip from 11 s left; its event plays the sound at 10 s left.
+		GameHost.Load("ActionScene");
+		GameHost.Wait(110.5f);
+		System.Func<int> warnings = () => Objects("One shot audio").Count(g => g.audio.clip.name == "last10seconds");
+		Assert.Equal(0, warnings());
+		GameHost.Wait(1);
+		Assert.Equal(1, warnings());
 		PlayerPrefs.SetInt("sound", 0);
-		time.SendMessage("PlayClip");
-		Assert.Empty(Objects("One shot audio"));
+		GameObject.Find("TimeText").SendMessage("PlayClip");
+		Assert.Equal(1, warnings());
 	}
 
 	static string Background { get { return GameObject.Find("Background").renderer.material.mainTexture.name; } }

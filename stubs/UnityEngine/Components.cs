@@ -209,12 +209,21 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
-	/// <summary>A named clip of a fixed length: the art is not here.</summary>
+	/// <summary>A call that a clip makes on its object's scripts when it passes the event's time.</summary>
+	public sealed class AnimationEvent
+	{
+		public string functionName;
+		public float time;
+	}
+
+	/// <summary>A named clip of a fixed length, with its events: the art is not here.</summary>
 	public sealed class AnimationClip : Object
 	{
 		public readonly float length;
 		public WrapMode wrapMode;
+		internal List<AnimationEvent> events = new List<AnimationEvent>();
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
+		public void AddEvent(AnimationEvent evt) { events.Add(evt); }
 	}
 
 	public sealed class AnimationState
@@ -240,7 +249,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip newClip, string newName)
 		{
 			states.RemoveAll(s => s.name == newName);
-			states.Add(new AnimationState(newClip.name == newName ? newClip : new AnimationClip(newName, newClip.length) { wrapMode = newClip.wrapMode }));
+			states.Add(new AnimationState(newClip.name == newName ? newClip : new AnimationClip(newName, newClip.length) { wrapMode = newClip.wrapMode, events = newClip.events }));
 			if (clip == null) clip = newClip;
 		}
 
@@ -268,13 +277,22 @@ namespace UnityEngine
 		internal void Advance(float dt)
 		{
 			if (!enabled) return;
-			foreach (var s in states.Where(s => s.enabled))
+			foreach (var s in states.Where(s => s.enabled).ToList())
 			{
+				float from = s.time;
 				s.time += dt * s.speed;
+				SendEvents(s, from, s.time);
 				if (s.time < s.length) continue;
-				if (s.wrapMode == WrapMode.Loop) s.time %= Math.Max(s.length, 1e-6f);
+				if (s.wrapMode == WrapMode.Loop) { s.time %= Math.Max(s.length, 1e-6f); SendEvents(s, 0, s.time); }
 				else { s.enabled = false; s.time = 0; }
 			}
+		}
+
+		/// <summary>Each event from its time on, within this step [from, to), calls its function.</summary>
+		void SendEvents(AnimationState s, float from, float to)
+		{
+			foreach (var e in s.clip.events.Where(e => e.time >= from && e.time < to).ToList())
+				gameObject.SendMessage(e.functionName);
 		}
 
 		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }

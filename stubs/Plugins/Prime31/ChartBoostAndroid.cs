@@ -1,5 +1,5 @@
 // Stand-in for Prime31's Chartboost Android plug-in: there is no ad network here, so the calls
-// only log and the manager's event never fires.
+// log, and a cache call is answered at once with the manager's event, as a network with an ad does.
 using System;
 
 public static class ChartBoostAndroid
@@ -12,6 +12,7 @@ public static class ChartBoostAndroid
 	public static void cacheInterstitial(string location)
 	{
 		PluginLog.Call("ChartBoostAndroid.cacheInterstitial", location);
+		ChartBoostAndroidManager.Cached(location);
 	}
 
 	public static void showInterstitial(string location)
@@ -22,7 +23,7 @@ public static class ChartBoostAndroid
 
 public static class ChartBoostAndroidManager
 {
-#pragma warning disable 67 // never raised: no ad is ever cached
 	public static event Action<string> didCacheInterstitialEvent;
-#pragma warning restore 67
+
+	internal static void Cached(string location) { if (didCacheInterstitialEvent != null) didCacheInterstitialEvent(location); }
 }
