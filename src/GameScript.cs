@@ -42,11 +42,11 @@ public class GameScript : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        var board = GridManager.instance;
-        if (levelEnded || board == null)
+        if (levelEnded)
         {
             return;
         }
+        var board = GridManager.instance;
         if (board.IsGoalMet())
         {
             StartCoroutine(FinishLevel());
