@@ -1,5 +1,4 @@
 using System.Collections;
-using AssemblyCSharp;
 using UnityEngine;
 
 /// <summary>
@@ -25,15 +24,6 @@ public class GameScript : MonoBehaviour
         instance = this;
         // Read here, not in Start: GiftBoxEventHandler.Start already needs it.
         levelToPlay = PlayerPrefs.GetInt("LevelToTest", 0);
-    }
-
-    private void Start()
-    {
-        // A level finished before shows its boxes at once, GiftBoxEventHandler its gift on one.
-        if (Player.GetPuzzleLevelProgress() > levelToPlay)
-        {
-            ShowGiftBoxes();
-        }
     }
 
     /// <summary>
@@ -76,7 +66,10 @@ public class GameScript : MonoBehaviour
         ShowGiftBoxes();
     }
 
-    private void ShowGiftBoxes()
+    /// <summary>
+    /// Shows the gift boxes, and SELECT YOUR GIFT while none is open.
+    /// </summary>
+    internal void ShowGiftBoxes()
     {
         var handler = GiftBoxEventHandler.instance;
         foreach (var box in handler.giftBoxes)

@@ -127,6 +127,8 @@ public class GiftBoxEventHandler : MonoBehaviour {
     {
         if (Player.GetPuzzleLevelProgress() > GameScript.instance.levelToPlay)
         {
+            // A level finished before shows its boxes at once, its gift on the one opened.
+            GameScript.instance.ShowGiftBoxes();
             InitializeOpenedGift();
         }
     }

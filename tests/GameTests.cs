@@ -32,9 +32,7 @@ public class GameTests
 	{
 		while (!GridManager.instance.IsGoalMet())
 		{
-			var rows = Base.ToArray();
-			rows[6] = "RRTYGRB";
-			SetBoard(rows);
+			SetBoard(Rows("01R"));
 			Swap(0, 2, 1, 2);
 			GameHost.Wait(1);
 		}
@@ -128,9 +126,7 @@ public class GameTests
 		Assert.Same(a, Box(4, 3));
 		Assert.Equal(At(4, 3), a.transform.position);
 
-		var rows = Base.ToArray();
-		rows[6] = "RRTYGRB";
-		SetBoard(rows);
+		SetBoard(Rows("01R"));
 		var kept = Box(0, 2);
 		Swap(0, 2, 1, 2);
 		GameHost.Wait(1);
@@ -184,9 +180,7 @@ public class GameTests
 		Assert.Equal(9, GridManager.instance.goalScore);
 		string[] boxesAndLabel = { "GiftBox0", "GiftBox1", "GiftBox2", "SelectYourGift" };
 		Assert.All(boxesAndLabel, n => Assert.False(Play.Active(n)));
-		var rows = Base.ToArray();
-		rows[6] = "RRTYGRB";
-		SetBoard(rows);
+		SetBoard(Rows("01R"));
 		GridManager.instance.score = 6;
 		Swap(0, 2, 1, 2);
 		GameHost.Wait(0.5f);

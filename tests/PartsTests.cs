@@ -116,9 +116,7 @@ public class PartsTests
 	public void P2_BoardEffectsRemoveThemselvesSparkleOnceCoinsBurstAndTheWarningClipPlays()
 	{
 		Level(5);
-		var rows = Base.ToArray();
-		rows[6] = "RRTYGRB";
-		SetBoard(rows);
+		SetBoard(Rows("01R"));
 		Swap(0, 2, 1, 2);
 		GameHost.Wait(0.25f);
 		var sparkles = Objects("ExplosionParticle(Clone)");

@@ -277,7 +277,7 @@ namespace UnityEngine
 		internal void Advance(float dt)
 		{
 			if (!enabled) return;
-			foreach (var s in states.Where(s => s.enabled).ToList())
+			foreach (var s in states.Where(s => s.enabled))
 			{
 				float from = s.time;
 				s.time += dt * s.speed;
@@ -291,8 +291,8 @@ namespace UnityEngine
 		/// <summary>Each event from its time on, within this step [from, to), calls its function.</summary>
 		void SendEvents(AnimationState s, float from, float to)
 		{
-			foreach (var e in s.clip.events.Where(e => e.time >= from && e.time < to).ToList())
-				gameObject.SendMessage(e.functionName);
+			foreach (var e in s.clip.events)
+				if (e.time >= from && e.time < to) gameObject.SendMessage(e.functionName);
 		}
 
 		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
