@@ -11,7 +11,7 @@ static partial class Scenes
 		UICamera uiCamera;
 		var ui = Common(out uiCamera);
 		// The level's goal: a few swaps' score (GameScript ends the level when the board meets it).
-		Board.Build(ui, "Camera").goalScore = 9;
+		Board.Build(ui, "Camera").goalScore = 30;
 		Kit.BoardCam("MainCamera");
 		Buttons3D("BtnReplay", "BtnUndo", "BtnHint", "BtnGameBack");
 		Kit.Obj("TopListScript").AddComponent<TopListScript>();

@@ -177,11 +177,11 @@ public class GameTests
 	public void G4_MetGoalStopsTheBoardThenOneGiftBoxOpensItsGiftIsUnlockedSavedWithTheBoxAndAnimated()
 	{
 		Level(5);
-		Assert.Equal(9, GridManager.instance.goalScore);
+		Assert.Equal(30, GridManager.instance.goalScore);
 		string[] boxesAndLabel = { "GiftBox0", "GiftBox1", "GiftBox2", "SelectYourGift" };
 		Assert.All(boxesAndLabel, n => Assert.False(Play.Active(n)));
 		SetBoard(Rows("01R"));
-		GridManager.instance.score = 6;
+		GridManager.instance.score = 27;
 		Swap(0, 2, 1, 2);
 		GameHost.Wait(0.5f);
 		Assert.True(GridManager.instance.isGameOver);
