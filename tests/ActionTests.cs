@@ -335,11 +335,6 @@ public class ActionTests
 		GameHost.Load("ActionScene");
 		GameHost.Wait(0.5f);
 		GridManager.instance.score = 42;
-		GameHost.Tap("ActionShareFacebook");
-		Assert.True(Play.Logged("FacebookAndroid.login"));
-		Assert.False(Play.Active("ScoreFacebookSuccess"));
-		GameHost.Tap("ActionShareFacebook");
-		Assert.True(Play.Logged("I've just made 42 points in "));
-		Assert.True(Play.Active("ScoreFacebookSuccess"));
+		Play.SharesScore("ActionShareFacebook", "I've just made 42 points in ");
 	}
 }

@@ -22,12 +22,7 @@ public class ArcadeHighscoreTests
 
 		Start("ArcadeScene");
 		GridManager.instance.score = 42.5f;
-		GameHost.Tap("ArcadeShareFacebook");
-		Assert.True(Play.Logged("FacebookAndroid.login"));
-		Assert.False(Play.Active("ScoreFacebookSuccess"));
-		GameHost.Tap("ArcadeShareFacebook");
-		Assert.True(Play.Logged("I've just made 42 points in "));
-		Assert.True(Play.Active("ScoreFacebookSuccess"));
+		Play.SharesScore("ArcadeShareFacebook", "I've just made 42 points in ");
 	}
 
 	[Fact]

@@ -61,6 +61,18 @@ static class Play
 		}
 	}
 
+	/// <summary>The board's share button first logs in to Facebook, then posts the score in whole
+	/// points (the text it must log) and shows the success label.</summary>
+	public static void SharesScore(string button, string posted)
+	{
+		GameHost.Tap(button);
+		Assert.True(Logged("FacebookAndroid.login"));
+		Assert.False(Active("ScoreFacebookSuccess"));
+		GameHost.Tap(button);
+		Assert.True(Logged(posted));
+		Assert.True(Active("ScoreFacebookSuccess"));
+	}
+
 	public static T Find<T>(string name) where T : Component
 	{
 		var go = GameHost.FindActive(name) ?? Engine.SceneObjects().FirstOrDefault(g => g.name == name);
