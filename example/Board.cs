@@ -112,7 +112,9 @@ static class Board
 		gm.goalHeaderLabel = Kit.Label("GoalHeader", gm.goalPanel.transform, 240, 200);
 		gm.goalDescriptionLabel = Kit.Label("GoalDescription", gm.goalPanel.transform, 240, 180);
 		var proceed = Kit.Button("GoalProceedButton", gm.goalPanel.transform, 240, 140);
-		proceed.gameObject.AddComponent<UIButtonActivate>().target = gm.goalPanel;
+		var hide = proceed.gameObject.AddComponent<UIButtonActivate>();
+		hide.target = gm.goalPanel;
+		hide.state = false;
 		return gm;
 	}
 

@@ -117,7 +117,7 @@ static partial class Scenes
 	static GameObject Popup(string name, Transform ui, float y, string text)
 	{
 		var popup = Kit.Label(name, ui, 240, y, text).gameObject;
-		MenuToggle("Close" + name, popup.transform, 240, 140, popup);
+		MenuToggle("Close" + name, popup.transform, 240, 140, popup, false);
 		return Kit.Off(popup);
 	}
 

@@ -32,7 +32,7 @@ static partial class Scenes
 		var buyGift = Kit.Button("ButtonBuyGift", giftPanel.transform, 380, 400);
 		buyGift.noMoneyPopup = noMoney;
 		buyGift.noMoneyPopupAudio = noMoneyAudio;
-		MenuToggle("ButtonCloseGiftPanel", giftPanel.transform, 240, 300, giftPanel);
+		MenuToggle("ButtonCloseGiftPanel", giftPanel.transform, 240, 300, giftPanel, false);
 
 		var shop = MenuPanel("Shop", ui, "SHOP", false);
 		for (int i = 1; i <= 4; i++) Kit.Button("BuyButton" + i, shop.transform, 240, 670 - 70 * i);
@@ -74,7 +74,7 @@ static partial class Scenes
 		Kit.Button("ButtonHighscore", root, 240, 340);
 		Kit.Button("ButtonShop", root, 240, 270).shop = shop;
 		var mover = Kit.Button("CollectionMenuButton", root, 420, 620).gameObject.AddComponent<MainMenuMover>();
-		MenuToggle("ButtonOptions", root, 60, 60, options);
+		MenuToggle("ButtonOptions", root, 60, 60, options, true);
 		var fbConnect = Kit.Button("Button_Facebook", root, 420, 60).gameObject;
 		var fbLogout = Kit.Button("Button_Facebook_Logout", root, 420, 60).gameObject;
 		var rows = Kit.Ui("ReceivedRows", root, 200, 180).transform;
@@ -203,7 +203,7 @@ static partial class Scenes
 		var panel = Kit.Collider(Kit.Ui(name, ui, 240, 400), 480, 800);
 		panel.GetComponent<BoxCollider>().center = new Vector3(0, 0, 1);
 		if (title != null) Kit.Label(name + "Text", panel.transform, 240, 560, title);
-		if (closes && title != null) MenuToggle("Close" + name, panel.transform, 240, 340, panel);
+		if (closes && title != null) MenuToggle("Close" + name, panel.transform, 240, 340, panel, false);
 		return Kit.Off(panel);
 	}
 
@@ -211,10 +211,12 @@ static partial class Scenes
 	/// in front of the pages.</summary>
 	static void MenuFront(GameObject panel, float z) { panel.transform.position += new Vector3(0, 0, z); }
 
-	/// <summary>A button that shows or hides its target (UIButtonActivate).</summary>
-	static void MenuToggle(string name, Transform parent, float x, float y, GameObject target)
+	/// <summary>A button that shows (state true) or hides its target (UIButtonActivate).</summary>
+	static void MenuToggle(string name, Transform parent, float x, float y, GameObject target, bool state)
 	{
-		Kit.Button(name, parent, x, y).gameObject.AddComponent<UIButtonActivate>().target = target;
+		var activate = Kit.Button(name, parent, x, y).gameObject.AddComponent<UIButtonActivate>();
+		activate.target = target;
+		activate.state = state;
 	}
 
 	/// <summary>A received-request row: its "Label" and its button.</summary>

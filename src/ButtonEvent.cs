@@ -908,7 +908,7 @@ public class ButtonEvent : MonoBehaviour
         go.layer = targetLayer;
         foreach (Transform transform in go.transform)
         {
-            transform.gameObject.layer = targetLayer;
+            SetLayerRecursively(transform.gameObject, targetLayer);
         }
     }
 

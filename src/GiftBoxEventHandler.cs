@@ -213,7 +213,7 @@ public class GiftBoxEventHandler : MonoBehaviour {
         go.layer = targetLayer;
         foreach (Transform child in go.transform)
         {
-            child.gameObject.layer = targetLayer;
+            SetLayerRecursively(child.gameObject, targetLayer);
         }
     }
 

@@ -1331,6 +1331,10 @@ public class GridManager : MonoBehaviour
     {
         // Rows from playableRowCount up to 13 are a hidden store above the board. Empty squares
         // there get a new random box, which then falls down.
+        for (int row = 0; row < defaultRowCount; row++)
+            for (int col = 0; col < defaultColCount; col++)
+                boxTypeArray[row, col] = gridSquareArray[row, col].gridState == GridState.Empty ? BoxType.None : gridSquareArray[row, col].boxScript.boxType;
+
         for (int row = playableRowCount; row < defaultRowCount; row++)
         {
             for (int col = 0; col < playableColCount; col++)
@@ -1341,10 +1345,11 @@ public class GridManager : MonoBehaviour
                 BoxType randomBoxType;
 
                 // Keeps rolling a new type until the check finds no line through this square in
-                // boxTypeArray.
+                // boxTypeArray, which holds the board's current types and the new roll.
                 do
                 {
                     randomBoxType = RandomBoxType(false);
+                    boxTypeArray[row, col] = randomBoxType;
                 } while (SimulateColorCheck(boxTypeArray, row, col));
 
                 SpawnBox(randomBoxType, gridSquareArray[row, col]);

@@ -20,6 +20,13 @@ public class Interstitials : MonoBehaviour {
 		AdMobAndroidManager.interstitialFailedToReceiveAdEvent += admobFailed;
 	}
 
+	void OnDisable()  {
+		ChartBoostAndroidManager.didCacheInterstitialEvent -= chartBoostReceived;
+
+		AdMobAndroidManager.interstitialReceivedAdEvent -= admobReceived;
+		AdMobAndroidManager.interstitialFailedToReceiveAdEvent -= admobFailed;
+	}
+
 	// Use this for initialization
 	void Start () {
 		DontDestroyOnLoad(this);

@@ -23,9 +23,6 @@ public class UIButtonActivate : MonoBehaviour
 	{
 		if (target != null)
 		{
-			// The new state always comes from the target's current active flag, so each click
-			// toggles it, whatever value was set on state.
-			state = !target.activeSelf;
 			NGUITools.SetActive(target, state);
 		}
 	}

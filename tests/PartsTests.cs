@@ -83,7 +83,7 @@ public class PartsTests
 	}
 
 	[Fact]
-	public void P2_MenuRateItemsAppearInTurnButtonsToggleTheirTargetAndGiftClipsRunOutOfStep()
+	public void P2_MenuRateItemsAppearInTurnButtonsSetTheirTargetsStateAndGiftClipsRunOutOfStep()
 	{
 		Play.Start(1, "i\tRunCount\t1", "i\tTutorialOpenPuzzle\t1", "s\tAdvertise\t{\"1\":\"1\",\"2\":\"1\"}");
 		var rate = Engine.SceneObjects().First(g => g.name == "RatePanel");
@@ -101,7 +101,10 @@ public class PartsTests
 		Assert.False(rate.activeSelf);
 		GameHost.Tap("ButtonOptions");
 		Assert.True(Play.Active("OptionsPanel"));
+		var close = GameObject.Find("CloseOptionsPanel");
 		GameHost.Tap("CloseOptionsPanel");
+		Assert.False(Play.Active("OptionsPanel"));
+		close.SendMessage("OnClick");
 		Assert.False(Play.Active("OptionsPanel"));
 
 		var clips = Engine.SceneObjects().Where(g => g.GetComponent<AnimationCustomizer>()).Select(g => g.animation["GiftIdle"]).ToList();
